@@ -1,0 +1,146 @@
+using UnityEngine;
+
+/// <summary>
+/// Click-to-move wizard with a backward dodge, a magic cast on Q and a camera held at a fixed
+/// offset.
+/// </summary>
+public class WizardController : MonoBehaviour
+{
+    RaycastHit hit1;
+    RaycastHit hit2;
+    public LayerMask ground;
+    bool isRun;
+    bool isAttack;
+    bool isMagic;
+    bool isDodge;
+    public float speed;
+    public float dodgePower;
+    public float magicSpeed;
+    public GameObject controlCheck;
+    public GameObject mouseEffect;
+    public GameObject magic;
+    public Animator animator;
+    float timer;
+    float timer1;
+    float timer2;
+    float timer3;
+    Rigidbody rb;
+    public Transform magicSpawn;
+    Quaternion quaternion;
+    void Start()
+    {
+        rb = this.GetComponent<Rigidbody>();
+        
+    }
+
+    
+    void Update()
+    {
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        GameObject[] controlCheck1;
+        GameObject[] mouseEffect1;
+        if (Physics.Raycast(ray, out hit1, float.MaxValue, ground))
+        {
+            if(Input.GetMouseButtonDown(0) && !isDodge)
+            {
+                // The marker under the cursor lives four seconds; the ControlCheck object stops
+                // the run when the wizard walks into it, or goes after seven seconds.
+                Destroy(Instantiate(mouseEffect, hit1.point, Quaternion.identity), 4);
+                transform.LookAt(new Vector3(hit1.point.x, hit1.point.y + .08f, hit1.point.z));
+                Destroy(Instantiate(controlCheck, hit1.point, Quaternion.identity), 7);
+                animator.SetBool("run", true);
+                isRun = true;              
+            }                      
+        }
+        if (isRun)
+            transform.Translate(Vector3.forward * speed * Time.deltaTime);
+
+        timer += Time.deltaTime;
+
+        // Dodge is allowed once more than 1.9 s have passed since the last dodge.
+        if (Physics.Raycast(ray, out hit2, float.MaxValue, ground) && Input.GetMouseButtonDown(1) && timer > 1.9f)
+        {
+            Vector3 hit2Atan = hit2.point - transform.position;
+            // Mirrors the clicked point around the wizard so he faces away from it, then the
+            // negative impulse throws him toward the click.
+            transform.LookAt(new Vector3(transform.position.x - hit2Atan.x, hit2.point.y + .08f, transform.position.z - hit2Atan.z));
+            quaternion = transform.rotation;
+            isRun = false;
+            animator.SetBool("run", false);
+            rb.AddForce(transform.forward * -1 * dodgePower, ForceMode.Impulse);
+            animator.SetTrigger("dodge");
+            timer = 0;
+            isDodge = true;
+        }
+        if(isDodge)
+        {
+            // For 1.3 s after a dodge, clicks to move and casting are ignored.
+            timer3 += Time.deltaTime;
+            if(timer3 > 1.3f)
+            {
+                isDodge = false;
+                timer3 = 0;
+            }
+        }
+        Camera.main.transform.position = new Vector3(transform.position.x, transform.position.y + 17, transform.position.z - 8);
+        if (!isMagic)
+        {
+            timer2 += Time.deltaTime;
+            if (timer2 > 1.1f)
+            {
+                isMagic = true;
+                timer2 = 0;
+            }
+        }
+
+
+        if (Input.GetKeyDown(KeyCode.Q) && isMagic && !isDodge)
+        {
+            // Casting faces the last ground point under the cursor, which may be from an earlier
+            // frame if the ray missed.
+            transform.LookAt(new Vector3(hit1.point.x, hit1.point.y + .08f, hit1.point.z));
+            animator.SetTrigger("attack");
+            GameObject magicBall = Instantiate(magic, magicSpawn.position, transform.rotation);
+            isRun = false;
+            animator.SetBool("run", false);
+            isAttack = true;
+            isMagic = false;
+            
+        }
+
+        if(isAttack)
+        {
+            timer1 += Time.deltaTime;
+            if (timer1 > 1f)
+            {
+                animator.ResetTrigger("attack");
+                timer1 = 0;
+                isAttack = false;
+            }
+        }
+
+        controlCheck1 = GameObject.FindGameObjectsWithTag("ControlCheck");
+        // Only the newest marker of each kind is kept; a fresh click removes the earlier one.
+        if (controlCheck1.Length >= 2)
+        {
+            Destroy(controlCheck1[0]);
+        }
+
+        mouseEffect1 = GameObject.FindGameObjectsWithTag("MouseEffect");
+        if (mouseEffect1.Length >= 2)
+        {
+            Destroy(mouseEffect1[0]);
+        }
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("ControlCheck"))
+        {
+            isRun = false;
+            animator.SetBool("run", false);
+            Destroy(other.gameObject);
+        }
+    }
+
+}
