@@ -100,7 +100,7 @@ public class WizardController : MonoBehaviour
             // frame if the ray missed.
             transform.LookAt(new Vector3(hit1.point.x, hit1.point.y + .08f, hit1.point.z));
             animator.SetTrigger("attack");
-            GameObject magicBall = Instantiate(magic, magicSpawn.position, transform.rotation);
+            Instantiate(magic, magicSpawn.position, transform.rotation);
             isRun = false;
             animator.SetBool("run", false);
             isAttack = true;
