@@ -115,7 +115,7 @@ public class EnemyAI : MonoBehaviour
         if(other.CompareTag("Enemy"))
         {
             // Chasing spreads between enemies in contact.
-            if((other.GetComponentInParent(typeof(EnemyAI)) as EnemyAI).attackplayer)
+            if(other.GetComponentInParent<EnemyAI>().attackplayer)
             {
                 attackplayer = true;
                 onlywalk = false;

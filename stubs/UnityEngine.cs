@@ -110,8 +110,8 @@ public class Component : Object
     public Transform transform => gameObject.transform;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public bool CompareTag(string tag) => gameObject.tag == tag;
-    public Component GetComponentInParent(Type type) =>
-        gameObject.components.FirstOrDefault(type.IsInstanceOfType) ?? transform.parent?.GetComponentInParent(type);
+    public T GetComponentInParent<T>() where T : class =>
+        gameObject.GetComponent<T>() ?? transform.parent?.GetComponentInParent<T>();
 }
 
 public class Transform : Component
