@@ -20,10 +20,10 @@ public class WizardController : MonoBehaviour
     public GameObject mouseEffect;
     public GameObject magic;
     public Animator animator;
-    float timer;
-    float timer1;
-    float timer2;
-    float timer3;
+    float dodgeCooldown;
+    float attackTimer;
+    float magicCooldown;
+    float dodgeTimer;
     Rigidbody rb;
     public Transform magicSpawn;
     Quaternion quaternion;
@@ -55,10 +55,10 @@ public class WizardController : MonoBehaviour
         if (isRun)
             transform.Translate(Vector3.forward * speed * Time.deltaTime);
 
-        timer += Time.deltaTime;
+        dodgeCooldown += Time.deltaTime;
 
         // Dodge is allowed once more than 1.9 s have passed since the last dodge.
-        if (Physics.Raycast(ray, out hit2, float.MaxValue, ground) && Input.GetMouseButtonDown(1) && timer > 1.9f)
+        if (Physics.Raycast(ray, out hit2, float.MaxValue, ground) && Input.GetMouseButtonDown(1) && dodgeCooldown > 1.9f)
         {
             Vector3 hit2Atan = hit2.point - transform.position;
             // Mirrors the clicked point around the wizard so he faces away from it, then the
@@ -69,27 +69,27 @@ public class WizardController : MonoBehaviour
             animator.SetBool("run", false);
             rb.AddForce(transform.forward * -1 * dodgePower, ForceMode.Impulse);
             animator.SetTrigger("dodge");
-            timer = 0;
+            dodgeCooldown = 0;
             isDodge = true;
         }
         if(isDodge)
         {
             // For 1.3 s after a dodge, clicks to move and casting are ignored.
-            timer3 += Time.deltaTime;
-            if(timer3 > 1.3f)
+            dodgeTimer += Time.deltaTime;
+            if(dodgeTimer > 1.3f)
             {
                 isDodge = false;
-                timer3 = 0;
+                dodgeTimer = 0;
             }
         }
         Camera.main.transform.position = new Vector3(transform.position.x, transform.position.y + 17, transform.position.z - 8);
         if (!isMagic)
         {
-            timer2 += Time.deltaTime;
-            if (timer2 > 1.1f)
+            magicCooldown += Time.deltaTime;
+            if (magicCooldown > 1.1f)
             {
                 isMagic = true;
-                timer2 = 0;
+                magicCooldown = 0;
             }
         }
 
@@ -110,11 +110,11 @@ public class WizardController : MonoBehaviour
 
         if(isAttack)
         {
-            timer1 += Time.deltaTime;
-            if (timer1 > 1f)
+            attackTimer += Time.deltaTime;
+            if (attackTimer > 1f)
             {
                 animator.ResetTrigger("attack");
-                timer1 = 0;
+                attackTimer = 0;
                 isAttack = false;
             }
         }
