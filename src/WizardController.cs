@@ -37,8 +37,6 @@ public class WizardController : MonoBehaviour
     void Update()
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-        GameObject[] controlCheck1;
-        GameObject[] mouseEffect1;
         if (Physics.Raycast(ray, out hit1, float.MaxValue, ground))
         {
             if(Input.GetMouseButtonDown(0) && !isDodge)
@@ -119,17 +117,17 @@ public class WizardController : MonoBehaviour
             }
         }
 
-        controlCheck1 = GameObject.FindGameObjectsWithTag("ControlCheck");
+        GameObject[] controlChecks = GameObject.FindGameObjectsWithTag("ControlCheck");
         // Only the newest marker of each kind is kept; a fresh click removes the earlier one.
-        if (controlCheck1.Length >= 2)
+        if (controlChecks.Length >= 2)
         {
-            Destroy(controlCheck1[0]);
+            Destroy(controlChecks[0]);
         }
 
-        mouseEffect1 = GameObject.FindGameObjectsWithTag("MouseEffect");
-        if (mouseEffect1.Length >= 2)
+        GameObject[] mouseEffects = GameObject.FindGameObjectsWithTag("MouseEffect");
+        if (mouseEffects.Length >= 2)
         {
-            Destroy(mouseEffect1[0]);
+            Destroy(mouseEffects[0]);
         }
     }
 
