@@ -58,10 +58,10 @@ public class WizardController : MonoBehaviour
         // Dodge is allowed once more than 1.9 s have passed since the last dodge.
         if (Physics.Raycast(ray, out hit2, float.MaxValue, ground) && Input.GetMouseButtonDown(1) && dodgeCooldown > 1.9f)
         {
-            Vector3 hit2Atan = hit2.point - transform.position;
+            Vector3 hit2Offset = hit2.point - transform.position;
             // Mirrors the clicked point around the wizard so he faces away from it, then the
             // negative impulse throws him toward the click.
-            transform.LookAt(new Vector3(transform.position.x - hit2Atan.x, hit2.point.y + .08f, transform.position.z - hit2Atan.z));
+            transform.LookAt(new Vector3(transform.position.x - hit2Offset.x, hit2.point.y + .08f, transform.position.z - hit2Offset.z));
             quaternion = transform.rotation;
             isRun = false;
             animator.SetBool("run", false);
